@@ -42,6 +42,8 @@ namespace GeneXus.Application
       void LoadKey( Object[] obj );
       short Errors( );
       string GetMode( );
+      void SetMode( string mode );
+      void Check( );
    }
 }
 

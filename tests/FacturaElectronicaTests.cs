@@ -34,4 +34,20 @@ public class FacturaElectronicaTests
       Assert.Equal(("INS", 1), (invoice.GetMode(), invoice.Errors()));
       Assert.Equal(("", "", 0m, false), (invoice.A5FEIDDocSerie, invoice.A420FEPDF, invoice.A48FETOTMntTotal, invoice.A310FEFacturaEsExterna));
    }
+
+   [Theory]
+   [InlineData(10, "INS", 1)]
+   [InlineData(10, "UPD", 0)]
+   [InlineData(10, "DLT", 0)]
+   [InlineData(11, "UPD", 1)]
+   [InlineData(11, "DLT", 1)]
+   [InlineData(11, "INS", 0)]
+   public void CheckFindsDuplicateAndMissingKeysByMode( int cabId, string mode, short errors )
+   {
+      var invoice = Invoice();
+      invoice.LoadKey(new Object[] { (short)1, new DateTime(2026, 12, 1), cabId });
+      invoice.SetMode(mode);
+      invoice.Check();
+      Assert.Equal((mode, errors), (invoice.GetMode(), invoice.Errors()));
+   }
 }

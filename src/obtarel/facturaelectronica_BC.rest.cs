@@ -37,6 +37,43 @@ namespace GeneXus.Programs
          return Gx_mode;
       }
 
+      public void SetMode( string mode )
+      {
+         Gx_mode = mode;
+      }
+
+      public void Check( )
+      {
+         AnyError = 0;
+         GetKey0173( ) ;
+         if ( RcdFound73 == 1 )
+         {
+            if ( Gx_mode == "INS" )
+            {
+               /* Duplicate key */
+               AnyError = 1;
+            }
+            else if ( Gx_mode == "DLT" )
+            {
+               delete_Check( ) ;
+            }
+            else
+            {
+               Gx_mode = "UPD";
+               update_Check( ) ;
+            }
+         }
+         else if ( ( Gx_mode == "UPD" ) || ( Gx_mode == "DLT" ) )
+         {
+            /* No record to change */
+            AnyError = 1;
+         }
+         else
+         {
+            insert_Check( ) ;
+         }
+      }
+
       protected void GetKey0173( )
       {
          /* Using cursor BC000128 */

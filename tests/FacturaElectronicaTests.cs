@@ -14,8 +14,8 @@ public class FacturaElectronicaTests
       var context = new GxContext(connection);
       var command = connection.CreateCommand();
       command.CommandText = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "FacturaElectronica.sql"))
-         + "INSERT INTO FacturaElectronica (EmpresaId, FEFechaAlta, FECabId, FEIDDocSerie, FEEMIRznSoc, FETOTMntTotal, FEFacturaEsExterna, FEPDF)"
-         + " VALUES (1, '2026-12-01', 10, 'A', 'Obtarel SA', 1220.50, 1, X'255044462D');";
+         + "INSERT INTO FacturaElectronica (EmpresaId, FEFechaAlta, FECabId, FEIDDocSerie, FEEMIRznSoc, FETOTMntTotal, FEFacturaEsExterna, FEPDF, FEQRImageName, FEQRImageType)"
+         + " VALUES (1, '2026-12-01', 10, 'A', 'Obtarel SA', 1220.50, 1, X'255044462D', 'qr10.png', 'png');";
       command.ExecuteNonQuery();
       return new facturaelectronica_bc(context);
    }
@@ -28,6 +28,7 @@ public class FacturaElectronicaTests
       Assert.Equal(("UPD", 0), (invoice.GetMode(), invoice.Errors()));
       Assert.Equal(("A", "Obtarel SA", 1220.50m, true), (invoice.A5FEIDDocSerie, invoice.A15FEEMIRznSoc, invoice.A48FETOTMntTotal, invoice.A310FEFacturaEsExterna));
       Assert.Equal("", invoice.A28FERECRznSocRecep);
+      Assert.Equal(("qr10.png", "png"), (invoice.A314FEQRImage_Filename, invoice.A314FEQRImage_Filetype));
       Assert.Equal(new byte[] { 0x25, 0x50, 0x44, 0x46, 0x2D }, File.ReadAllBytes(invoice.A420FEPDF));
 
       invoice.LoadKey(new Object[] { (short)1, new DateTime(2026, 12, 1), 11 });
